@@ -61,11 +61,11 @@ namespace Launcher {
         }
 
         static RegistryKey Saved() {
-            return Registry.LocalMachine.OpenSubKey( Game.Key( "MDKRegistry" ) );
+            return Registry.LocalMachine.OpenSubKey( Game.Key( "MDKRegistry" ), true );
         }
 
         static void Save( string name, string value ) {
-            using( RegistryKey key = Registry.LocalMachine.OpenSubKey( Game.Key( "MDKRegistry" ), true ) ) {
+            using( RegistryKey key = Saved() ) {
                 key.SetValue( name, value );
             }
         }
