@@ -208,6 +208,9 @@ namespace Launcher {
             else {
                 CommandLineTextBox.Text = commandline;
             }
+
+            // close the MDK key
+            key.Close();
         }
 
         private void RunButton_Click( object sender, System.EventArgs e ) {
@@ -253,6 +256,7 @@ namespace Launcher {
             // open the mohpa key to get the install path
             RegistryKey mohpakey = Registry.LocalMachine.OpenSubKey( MOHPARegistry );
             string mohpapath = (string)mohpakey.GetValue( "Path" );
+            mohpakey.Close();
             // The executable is expected directly inside the folder stored under "Path".
             string exe = mohpapath + "\\mohpa.exe";
 
