@@ -79,7 +79,7 @@ namespace Launcher {
             this.MapNameTextBox.Size = new System.Drawing.Size(152, 20);
             this.MapNameTextBox.TabIndex = 1;
             this.MapNameTextBox.Text = "";
-            this.MapNameTextBox.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+            this.MapNameTextBox.TextChanged += new System.EventHandler(this.MapNameTextBox_TextChanged);
             // 
             // label2
             // 
@@ -173,7 +173,7 @@ namespace Launcher {
 
         ////////////////////////////////////////////////////////////////////////////
 
-        private void textBox1_TextChanged( object sender, System.EventArgs e ) {
+        private void MapNameTextBox_TextChanged( object sender, System.EventArgs e ) {
         }
 
         private void TestModDialog_Load( object sender, System.EventArgs e ) {
