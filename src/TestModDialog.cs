@@ -73,7 +73,7 @@ namespace Launcher {
             // 
             // MapNameTextBox
             // 
-            this.MapNameTextBox.BackColor = System.Drawing.Color.FromArgb( ((System.Byte)(201)), ((System.Byte)(201)), ((System.Byte)(177)) );
+            this.MapNameTextBox.BackColor = System.Drawing.Color.FromArgb( 201, 201, 177 );
             this.MapNameTextBox.Location = new System.Drawing.Point(120, 24);
             this.MapNameTextBox.Name = "MapNameTextBox";
             this.MapNameTextBox.Size = new System.Drawing.Size(152, 20);
@@ -93,7 +93,7 @@ namespace Launcher {
             // 
             // GameTypeComboBox
             // 
-            this.GameTypeComboBox.BackColor = System.Drawing.Color.FromArgb( ((System.Byte)(201)), ((System.Byte)(201)), ((System.Byte)(177)) );
+            this.GameTypeComboBox.BackColor = System.Drawing.Color.FromArgb( 201, 201, 177 );
             this.GameTypeComboBox.Items.AddRange( new object[] {
                                                                    "Single Player",
                                                                    "Free For All",
@@ -118,7 +118,7 @@ namespace Launcher {
             // CommandLineTextBox
             // 
             this.CommandLineTextBox.AcceptsReturn = true;
-            this.CommandLineTextBox.BackColor = System.Drawing.Color.FromArgb( ((System.Byte)(201)), ((System.Byte)(201)), ((System.Byte)(177)) );
+            this.CommandLineTextBox.BackColor = System.Drawing.Color.FromArgb( 201, 201, 177 );
             this.CommandLineTextBox.Location = new System.Drawing.Point(8, 128);
             this.CommandLineTextBox.Multiline = true;
             this.CommandLineTextBox.Name = "CommandLineTextBox";
@@ -131,7 +131,7 @@ namespace Launcher {
             // 
             this.RunButton.BackColor = System.Drawing.Color.Transparent;
             this.RunButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.RunButton.Font = new System.Drawing.Font( "Times New Roman", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)) );
+            this.RunButton.Font = new System.Drawing.Font( "Times New Roman", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0 );
             this.RunButton.Location = new System.Drawing.Point(40, 200);
             this.RunButton.Name = "RunButton";
             this.RunButton.Size = new System.Drawing.Size(96, 32);
@@ -143,7 +143,7 @@ namespace Launcher {
             // 
             this.CancelTestButton.BackColor = System.Drawing.Color.Transparent;
             this.CancelTestButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.CancelTestButton.Font = new System.Drawing.Font( "Times New Roman", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)) );
+            this.CancelTestButton.Font = new System.Drawing.Font( "Times New Roman", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0 );
             this.CancelTestButton.Location = new System.Drawing.Point(144, 200);
             this.CancelTestButton.Name = "CancelTestButton";
             this.CancelTestButton.Size = new System.Drawing.Size(96, 32);
